@@ -14,7 +14,7 @@ namespace MsgBox.Tests
 		private class TestPage : Page
 		{
 			public readonly MsgBoxControl Box = new MsgBoxControl { ID = "Box" };
-			public Action<MsgBoxControl> Load;
+			public Action<MsgBoxControl> Calls;
 			public string Block;
 
 			protected override void OnInit(EventArgs e)
@@ -25,7 +25,7 @@ namespace MsgBox.Tests
 			protected override void OnLoad(EventArgs e)
 			{
 				base.OnLoad(e);
-				Load?.Invoke(Box);
+				Calls?.Invoke(Box);
 			}
 			public override void RegisterClientScriptBlock(string key, string script)
 			{
@@ -54,21 +54,21 @@ namespace MsgBox.Tests
 		[Fact]
 		public void ShowMessageWritesAnAlertOfTheChangedText()
 		{
-			string html = Run(new TestPage { Load = box => box.ShowMessage("a \"b\"\r\n<c> & \\d") });
+			string html = Run(new TestPage { Calls = box => box.ShowMessage("a \"b\"\r\n<c> & \\d") });
 			Assert.Contains("<script>MsgBoxTipoMensaje=2; MsgBoxTextoMensaje=\"a 'b'  \\u003cc\\u003e \\u0026 \\\\d\";</script>", html);
 		}
 
 		[Fact]
 		public void NoMessageWritesNoScript()
 		{
-			Assert.DoesNotContain("MsgBoxTipoMensaje=", Run(new TestPage { Load = box => box.ShowMessage("") }));
+			Assert.DoesNotContain("MsgBoxTipoMensaje=", Run(new TestPage { Calls = box => box.ShowMessage("") }));
 			Assert.DoesNotContain("MsgBoxTipoMensaje=", Run(new TestPage()));
 		}
 
 		[Fact]
 		public void ShowConfirmationWritesAConfirmThatPostsTheKeyBack()
 		{
-			TestPage page = new TestPage { Load = box => box.ShowConfirmation("Sure?", "k1", true, true) };
+			TestPage page = new TestPage { Calls = box => box.ShowConfirmation("Sure?", "k1", true, true) };
 			string html = Run(page);
 			Assert.Contains("<script>MsgBoxTipoMensaje=1; MsgBoxTextoMensaje=\"Sure?\";</script>", html);
 			Assert.Contains(page.GetPostBackEventReference(page.Box, "Yesk1"), page.Block);
@@ -78,7 +78,7 @@ namespace MsgBox.Tests
 		[Fact]
 		public void ConfirmationWithoutPostBackOnlyClearsTheText()
 		{
-			TestPage page = new TestPage { Load = box => box.ShowConfirmation("Sure?", "k1", false, false) };
+			TestPage page = new TestPage { Calls = box => box.ShowConfirmation("Sure?", "k1", false, false) };
 			Run(page);
 			Assert.Contains("if (confirm(MsgBoxTextoMensaje)) { MsgBoxTextoMensaje=\"\";} else { MsgBoxTextoMensaje=\"\";}", page.Block);
 			Assert.DoesNotContain("k1", page.Block);
