@@ -48,6 +48,7 @@ namespace MsgBox
 		}
 		protected override void OnPreRender(EventArgs e)
 		{
+			base.OnPreRender(e);
 			// The block is registered once per page and carries this instance's key and postback
 			// flags. With several MsgBox controls, only the first control to reach PreRender sets
 			// the Yes/No postback script.

@@ -69,7 +69,10 @@ namespace MsgBox.Tests
 		public void ShowConfirmationWritesAConfirmThatPostsTheKeyBack()
 		{
 			TestPage page = new TestPage { Calls = box => box.ShowConfirmation("Sure?", "k1", true, true) };
+			bool preRendered = false;
+			page.Box.PreRender += (sender, e) => preRendered = true;
 			string html = Run(page);
+			Assert.True(preRendered);
 			Assert.Contains("<script>MsgBoxTipoMensaje=1; MsgBoxTextoMensaje=\"Sure?\";</script>", html);
 			Assert.Contains(page.GetPostBackEventReference(page.Box, "Yesk1"), page.Block);
 			Assert.Contains(page.GetPostBackEventReference(page.Box, "No_k1"), page.Block);
