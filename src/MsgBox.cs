@@ -54,10 +54,10 @@ namespace MsgBox
 			// the Yes/No postback script.
 			if (!Page.IsClientScriptBlockRegistered("MsgBox"))
 			{
-				Page.RegisterClientScriptBlock("MsgBox", FuncionJava1());
+				Page.RegisterClientScriptBlock("MsgBox", BuildScriptBlock());
 			}
 		}
-		private string FuncionJava1()
+		private string BuildScriptBlock()
 		{
 			string text = "MsgBoxTextoMensaje=\"\";";
 			string text2 = "MsgBoxTextoMensaje=\"\";";
