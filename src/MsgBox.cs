@@ -59,19 +59,19 @@ namespace MsgBox
 		}
 		private string BuildScriptBlock()
 		{
-			string text = "MsgBoxTextoMensaje=\"\";";
-			string text2 = "MsgBoxTextoMensaje=\"\";";
+			string yesScript = "MsgBoxTextoMensaje=\"\";";
+			string noScript = "MsgBoxTextoMensaje=\"\";";
 			if (_PostBackOnYes)
 			{
-				text = Page.GetPostBackEventReference(this, ("Yes" + _Key));
+				yesScript = Page.GetPostBackEventReference(this, ("Yes" + _Key));
 			}
 			if (_PostBackOnNo)
 			{
-				text2 = Page.GetPostBackEventReference(this, ("No_" + _Key));
+				noScript = Page.GetPostBackEventReference(this, ("No_" + _Key));
 			}
 			// Runs on every window focus, but clearing the text after the alert or confirm means
 			// each message appears only once.
-			return ("<script language=\"javascript\"> " + "var MsgBoxTipoMensaje; " + "var MsgBoxTextoMensaje; " + "window.attachEvent(\"onfocus\", MsgBoxMostrarMensaje); " + "function MsgBoxMostrarMensaje() { " + "if (MsgBoxTextoMensaje) { " + "if (MsgBoxTextoMensaje != \"\") { " + "if (MsgBoxTipoMensaje==2) { " + "alert(MsgBoxTextoMensaje); " + "} else " + "{" + "if (confirm(MsgBoxTextoMensaje))" + " { " + text + "}" + " else" + " { " + text2 + "}}" + " MsgBoxTextoMensaje=\"\";" + "  }}} " + "</script>");
+			return ("<script language=\"javascript\"> " + "var MsgBoxTipoMensaje; " + "var MsgBoxTextoMensaje; " + "window.attachEvent(\"onfocus\", MsgBoxMostrarMensaje); " + "function MsgBoxMostrarMensaje() { " + "if (MsgBoxTextoMensaje) { " + "if (MsgBoxTextoMensaje != \"\") { " + "if (MsgBoxTipoMensaje==2) { " + "alert(MsgBoxTextoMensaje); " + "} else " + "{" + "if (confirm(MsgBoxTextoMensaje))" + " { " + yesScript + "}" + " else" + " { " + noScript + "}}" + " MsgBoxTextoMensaje=\"\";" + "  }}} " + "</script>");
 		}
 		protected override void Render(HtmlTextWriter writer)
 		{
@@ -129,9 +129,9 @@ namespace MsgBox
 				// result is false.
 				result = QueControl.Site.DesignMode;
 			}
-			catch (Exception expr_1C)
+			catch (Exception ex)
 			{
-				ProjectData.SetProjectError(expr_1C);
+				ProjectData.SetProjectError(ex);
 				ProjectData.ClearProjectError();
 			}
 			return result;
@@ -140,8 +140,8 @@ namespace MsgBox
 		{
 			// Both prefixes are exactly three characters ("Yes" and "No_"), so Substring(3)
 			// returns the key unchanged. An argument shorter than three characters throws here.
-			string text = eventArgument.Substring(0, 3);
-			if (StringType.StrCmp(text, "Yes", false) == 0)
+			string prefix = eventArgument.Substring(0, 3);
+			if (StringType.StrCmp(prefix, "Yes", false) == 0)
 			{
 				if (YesChoosedEvent != null)
 				{
@@ -150,7 +150,7 @@ namespace MsgBox
 			}
 			else
 			{
-				if (StringType.StrCmp(text, "No_", false) == 0)
+				if (StringType.StrCmp(prefix, "No_", false) == 0)
 				{
 					if (NoChoosedEvent != null)
 					{
