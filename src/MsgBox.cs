@@ -63,15 +63,15 @@ namespace MsgBox
 			string noScript = "MsgBoxTextoMensaje=\"\";";
 			if (_PostBackOnYes)
 			{
-				yesScript = Page.GetPostBackEventReference(this, ("Yes" + _Key));
+				yesScript = Page.GetPostBackEventReference(this, "Yes" + _Key);
 			}
 			if (_PostBackOnNo)
 			{
-				noScript = Page.GetPostBackEventReference(this, ("No_" + _Key));
+				noScript = Page.GetPostBackEventReference(this, "No_" + _Key);
 			}
 			// Runs on every window focus, but clearing the text after the alert or confirm means
 			// each message appears only once.
-			return ("<script language=\"javascript\"> " + "var MsgBoxTipoMensaje; " + "var MsgBoxTextoMensaje; " + "window.attachEvent(\"onfocus\", MsgBoxMostrarMensaje); " + "function MsgBoxMostrarMensaje() { " + "if (MsgBoxTextoMensaje) { " + "if (MsgBoxTextoMensaje != \"\") { " + "if (MsgBoxTipoMensaje==2) { " + "alert(MsgBoxTextoMensaje); " + "} else " + "{" + "if (confirm(MsgBoxTextoMensaje))" + " { " + yesScript + "}" + " else" + " { " + noScript + "}}" + " MsgBoxTextoMensaje=\"\";" + "  }}} " + "</script>");
+			return "<script language=\"javascript\"> " + "var MsgBoxTipoMensaje; " + "var MsgBoxTextoMensaje; " + "window.attachEvent(\"onfocus\", MsgBoxMostrarMensaje); " + "function MsgBoxMostrarMensaje() { " + "if (MsgBoxTextoMensaje) { " + "if (MsgBoxTextoMensaje != \"\") { " + "if (MsgBoxTipoMensaje==2) { " + "alert(MsgBoxTextoMensaje); " + "} else " + "{" + "if (confirm(MsgBoxTextoMensaje))" + " { " + yesScript + "}" + " else" + " { " + noScript + "}}" + " MsgBoxTextoMensaje=\"\";" + "  }}} " + "</script>";
 		}
 		protected override void Render(HtmlTextWriter writer)
 		{
@@ -91,13 +91,12 @@ namespace MsgBox
 				stringBuilder.Replace("\"", "'");
 				if (stringBuilder.ToString().StartsWith("ÑaÑa"))
 				{
-					Page.Response.Write(("<script>MsgBoxTipoMensaje=1; MsgBoxTextoMensaje=\"" + EscapeScriptText(stringBuilder.ToString().Substring(4)) + "\";</script>"));
+					Page.Response.Write("<script>MsgBoxTipoMensaje=1; MsgBoxTextoMensaje=\"" + EscapeScriptText(stringBuilder.ToString().Substring(4)) + "\";</script>");
 				}
 				else
 				{
-					Page.Response.Write(("<script>MsgBoxTipoMensaje=2; MsgBoxTextoMensaje=\"" + EscapeScriptText(stringBuilder.ToString()) + "\";</script>"));
+					Page.Response.Write("<script>MsgBoxTipoMensaje=2; MsgBoxTextoMensaje=\"" + EscapeScriptText(stringBuilder.ToString()) + "\";</script>");
 				}
-				stringBuilder = null;
 			}
 		}
 		private static string EscapeScriptText(string value)
@@ -164,7 +163,7 @@ namespace MsgBox
 			// The four-character marker tells Render to emit a confirm (type 1) and is stripped
 			// there with Substring(4). A ShowMessage text that starts with the same marker is also
 			// treated as a confirmation.
-			this._Message = ("ÑaÑa" + Message);
+			this._Message = "ÑaÑa" + Message;
 			this._Key = Key;
 			this._PostBackOnYes = PostBackOnYes;
 			this._PostBackOnNo = PostBackOnNo;
